@@ -119,7 +119,7 @@ public class Main : MonoBehaviour {
 		} else if (!FB.IsLoggedIn) {
 			gControladorCliquesTemp.ExibeRanking ("Login cancelado");
 		} else {
-			ApiQuery = "me/";
+			ApiQuery = "me/picture?redirect=false";
 			CallFBAPI ();
 		}
 	}
@@ -365,15 +365,16 @@ public class Main : MonoBehaviour {
 				jogosJSON ["dataAtualizacao"].Value = DateTime.Now.Day + "/" + DateTime.Now.Month + "/" + DateTime.Now.Year;
 				jogosJSON ["horaAtualizacao"].Value = DateTime.Now.ToShortTimeString ().Replace (" AM", "").Replace (" PM", "");
 				File.WriteAllText (pathPadrao + "/" + tipo + ".txt",jogosJSON.ToString());
+				if (atualizado) ChamaImagens (); else atualizado = true;
 			} else if (tipo == "descontos") {
 				descontosJSON = JSON.Parse (w.text);
 				File.WriteAllText (pathPadrao + "/" + tipo + ".txt",descontosJSON.ToString());
 			} else {
 				videosJSON = JSON.Parse (w.text);
 				File.WriteAllText (pathPadrao + "/" + tipo + ".txt",videosJSON.ToString());
-				// All three downloads start together, and images are requested only once the
-				// videos list arrives, because the column 3 names come from it.
-				ChamaImagens ();
+				// All three downloads start together, and images are requested only once both the
+				// games and the videos lists arrive, because the image names come from both.
+				if (atualizado) ChamaImagens (); else atualizado = true;
 			}
 		}
 	}
@@ -625,6 +626,7 @@ public class Main : MonoBehaviour {
 		// launch gives jogoAtual -1.
 		if(jogoAtual >= 0)
 		{
+			nomejogoAtual = (string)jogosJSON["jogos"][jogoAtual]["urlscheme"];
 			gControladorCliquesTemp.AbrirRanking();
 
 			instrucaoJSON ["idJogo"].AsInt = 0;
