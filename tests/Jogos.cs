@@ -55,14 +55,16 @@ public class Jogos : IDisposable
 		Exemplo.Roda(segundos);
 	}
 
-	static string Texto(string nome) { return GameObject.Find(nome).GetComponent<UILabel>().text; }
-
-	static Texture Textura(string caminho)
+	static T No<T>(string caminho) where T : class
 	{
 		var partes = caminho.Split('/', 2);
 		var go = GameObject.Find(partes[0]).transform;
-		return (partes.Length > 1 ? go.FindChild(partes[1]) : go).GetComponent<UITexture>().mainTexture;
+		return (partes.Length > 1 ? go.FindChild(partes[1]) : go).GetComponent<T>();
 	}
+
+	static string Texto(string caminho) { return No<UILabel>(caminho).text; }
+
+	static Texture Textura(string caminho) { return No<UITexture>(caminho).mainTexture; }
 
 	static Animation Telas { get { return GameObject.Find("Telas").animation; } }
 
@@ -78,9 +80,9 @@ public class Jogos : IDisposable
 		Inicia();
 		Assert.Equal(Recurso("usuario.txt"), Dados("usuario.txt"));
 		Assert.True(new Texture2D(0, 0).LoadImage(File.ReadAllBytes(pasta + "/PortaGames/vid003_video.png")));
-		Assert.Equal("Torre Alta", GameObject.Find("InventoryItem_2_torrealta").transform.FindChild("plcHolderIcone/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Torre Alta", Texto("InventoryItem_2_torrealta/plcHolderIcone/Label"));
 		Assert.NotNull(Textura("InventoryItem_0_corridaazul/plcHolderIcone/icone"));
-		Assert.Equal("Em Breve", GameObject.Find("InventoryItem_locked_3").transform.FindChild("plcHolderIcone/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Em Breve", Texto("InventoryItem_locked_3/plcHolderIcone/Label"));
 		Assert.Null(GameObject.Find("InventoryItem_locked_4"));
 		Assert.Contains("AdMob: Banner", saida.ToString());
 		Assert.Contains("Push: registro", saida.ToString());
@@ -107,7 +109,7 @@ public class Jogos : IDisposable
 		Inicia();
 		Grava("jogos.txt", Dados("jogos.txt").Replace("Corrida Azul", "Corrida Nova"));
 		Inicia();
-		Assert.Equal("Corrida Nova", GameObject.Find("InventoryItem_0_corridaazul").transform.FindChild("plcHolderIcone/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Corrida Nova", Texto("InventoryItem_0_corridaazul/plcHolderIcone/Label"));
 	}
 
 	[Fact]
