@@ -42,7 +42,8 @@ public static class Servidor
 		byte[] resposta = null;
 		if (contexto.Request.HttpMethod != "POST")
 		{
-			if (File.Exists(Path.Combine(www, nome))) resposta = File.ReadAllBytes(Path.Combine(www, nome));
+			string arquivo = Path.Combine(www, nome);
+			if (File.Exists(arquivo)) resposta = File.ReadAllBytes(arquivo);
 		}
 		else
 		{
@@ -70,8 +71,8 @@ public static class Servidor
 		string arquivo = Path.Combine(www, "amigos_" + jogo + ".txt");
 		if (!File.Exists(arquivo)) return null;
 		var ranking = JsonNode.Parse(File.ReadAllText(arquivo)).AsArray().Select(a => a.AsObject()).ToList();
-		if (jogadores.ContainsKey(idFacebook))
-			ranking.Add(new JsonObject { ["nome"] = (string)jogadores[idFacebook]["nome"], ["pontos"] = (int)jogadores[idFacebook]["pontos"], ["idFace"] = idFacebook });
+		if (jogadores.TryGetValue(idFacebook, out var jogador))
+			ranking.Add(new JsonObject { ["nome"] = (string)jogador["nome"], ["pontos"] = (int)jogador["pontos"], ["idFace"] = idFacebook });
 		var ordem = new JsonArray();
 		foreach (var amigo in ranking.OrderByDescending(a => (int)a["pontos"]))
 			ordem.Add(new JsonObject { ["nome"] = (string)amigo["nome"], ["pontos"] = (int)amigo["pontos"], ["posicao"] = ordem.Count + 1, ["idFace"] = (string)amigo["idFace"] });
