@@ -226,7 +226,7 @@ namespace UnityEngine
 
 	public class WWW
 	{
-		static readonly HttpClient cliente = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		static readonly HttpClient cliente = new HttpClient { Timeout = TimeSpan.FromSeconds(10), DefaultRequestHeaders = { ConnectionClose = true } };
 		readonly Task pedido;
 		string erro;
 		byte[] dados = new byte[0];
