@@ -162,7 +162,7 @@ public class ControladorCliques : MonoBehaviour {
 		gMainTemp.listGridRootRanking.transform.parent.GetComponent<UIDraggablePanel>().ResetPosition();
 		gMainTemp.listGridRootRanking.GetComponent<UIGrid>().Reposition();
 		}catch{
-
+			ExibeRanking("Tente mais tarde.");
 		}
 		
 	}
@@ -198,6 +198,8 @@ public class ControladorCliques : MonoBehaviour {
 		WWW ws = new WWW ("http://graph.facebook.com/"+id+"/picture?type=large");
 		
 		yield return ws;
+		if(tex == null)
+			yield break;
 		tex.transform.FindChild("foto").GetComponent<UITexture>().mainTexture=ws.texture;
 		
 	}

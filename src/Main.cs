@@ -325,6 +325,9 @@ public class Main : MonoBehaviour {
 		if (!File.Exists (pathPadrao + "/" + tipo + ".txt")) {
 			
 			TextAsset yourFile = (TextAsset)Resources.Load(tipo, typeof(TextAsset));
+			if (yourFile == null) {
+				return new JSONNode ();
+			}
 
 			if (!Directory.Exists(pathPadrao)) {
 				Directory.CreateDirectory(pathPadrao);
@@ -357,13 +360,13 @@ public class Main : MonoBehaviour {
 
 			ChamaImagens ();
 		} else {
-			// The catalogue is stamped as day/month/year and hour:minute so ConfiguraJSONs can
-			// parse it. AM/PM is removed so the time splits into exactly two numbers.
+			// The catalogue is stamped as day/month/year and 24-hour hour:minute so ConfiguraJSONs
+			// can parse it.
 			if (tipo == "jogos") {
 				Debug.Log ("BAIXANDO json=" + w.text);
 				jogosJSON = JSON.Parse (w.text);
 				jogosJSON ["dataAtualizacao"].Value = DateTime.Now.Day + "/" + DateTime.Now.Month + "/" + DateTime.Now.Year;
-				jogosJSON ["horaAtualizacao"].Value = DateTime.Now.ToShortTimeString ().Replace (" AM", "").Replace (" PM", "");
+				jogosJSON ["horaAtualizacao"].Value = DateTime.Now.Hour + ":" + DateTime.Now.Minute;
 				File.WriteAllText (pathPadrao + "/" + tipo + ".txt",jogosJSON.ToString());
 				if (atualizado) ChamaImagens (); else atualizado = true;
 			} else if (tipo == "descontos") {
@@ -544,7 +547,7 @@ public class Main : MonoBehaviour {
 			temInternet = false;
 			yield return new WaitForSeconds (2);
 
-
+			imagensJOGOS [index, i] = CarregaImagem (imagem, index,i);
 		} else {
 			print ("Baixou imagem.");
 			temInternet = true;

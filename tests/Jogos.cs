@@ -94,13 +94,18 @@ public class Jogos : IDisposable
 		var jogos = JSON.Parse(Recurso("jogos.txt"));
 		jogos["jogos"][0]["capa"].Value = "semcapa";
 		jogos["jogos"][1]["menu"].Value = "../fora";
+		jogos["jogos"][2]["capa"].Value = "barcovermelho_capa";
 		Grava("jogos.txt", jogos.ToString());
 		Inicia();
 		Assert.Null(Main.imagensJOGOS[0, 0]);
 		Assert.Null(Main.imagensJOGOS[1, 1]);
+		Assert.Null(Main.imagensJOGOS[2, 0]);
 		Assert.NotNull(Main.imagensJOGOS[0, 1]);
 		Assert.False(File.Exists(pasta + "/fora.png"));
 		Assert.Null(GameObject.Find("InventoryItem_locked_0"));
+		LigaServidor();
+		Exemplo.Roda(3);
+		Assert.NotNull(Main.imagensJOGOS[2, 0]);
 	}
 
 	[Fact]
@@ -229,6 +234,9 @@ public class Jogos : IDisposable
 		Grava("amigos_torrealta.txt", "[{\"nome\":\"Caio\",\"pontos\":\"40\",\"posicao\":\"1\",\"idFace\":\"9\"}]");
 		Toca("botaoRanking");
 		Assert.Equal(new[] { "1 Caio 40" }, Ranking());
+		Toca("InventoryItem_3_barcovermelho");
+		Toca("botaoRanking");
+		Assert.Equal("Verifique sua conexão.", Texto("loadingRanking"));
 		servidor.Close();
 		Toca("botaoRanking");
 		Assert.Equal("Sem internet", Texto("loadingRanking"));
