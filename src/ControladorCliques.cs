@@ -35,8 +35,7 @@ public class ControladorCliques : MonoBehaviour {
 			return;
 			}
 
-		string s = name;
-		string[] splitJogo = s.Split( '_' );
+		string[] splitJogo = name.Split( '_' );
 
 
 		switch (tag){

@@ -574,13 +574,13 @@ public class Main : MonoBehaviour {
 		for(int a = 0;a<jogosJSON["jogos"].Count;a++)
 		{
 			Debug.Log ("vai montar");
-			UnityEngine.GameObject item = (UnityEngine.GameObject)NGUITools.AddChild(listGridRoot, listItemPrefab);
+			UnityEngine.GameObject item = NGUITools.AddChild(listGridRoot, listItemPrefab);
 			item.name = "InventoryItem_" + a + "_" + (string)jogosJSON["jogos"][a]["urlscheme"];
 			item.SetActive(true);
 			item.GetComponentInChildren<UITexture>().alpha = 0;
 			item.transform.FindChild("plcHolderIcone/icone").GetComponent<UITexture>().mainTexture = imagensJOGOS[a,2];
 			item.transform.FindChild("plcHolderIcone/icone").GetComponent<UITexture>().alpha = 1;
-			item.transform.FindChild("plcHolderIcone/Label").GetComponent<UILabel>().text = (string)jogosJSON["jogos"][a]["nome"];
+			item.transform.FindChild("plcHolderIcone/Label").GetComponent<UILabel>().text = jogosJSON["jogos"][a]["nome"];
 			item.transform.FindChild("plcHolderCapaJogo").GetComponent<UITexture>().mainTexture = imagensJOGOS[a,1];
 			item.GetComponentInChildren<UITexture>().alpha = 1;
 			// Waiting for the frame end lets NGUI lay out the new child before the grid is
@@ -607,7 +607,7 @@ public class Main : MonoBehaviour {
 		for(int a = 0;a < maxx ;a++)
 		{
 			Debug.Log ("vai montar lockeds");
-			UnityEngine.GameObject item = (UnityEngine.GameObject)NGUITools.AddChild(listGridRoot, listItemPrefab);
+			UnityEngine.GameObject item = NGUITools.AddChild(listGridRoot, listItemPrefab);
 			item.name = "InventoryItem_locked_"+a;
 			item.SetActive(true);
 			int tamanho1 = item.transform.FindChild("locked").GetComponent<UISprite>().width + 60;
@@ -629,7 +629,7 @@ public class Main : MonoBehaviour {
 		// launch gives jogoAtual -1.
 		if(jogoAtual >= 0)
 		{
-			nomejogoAtual = (string)jogosJSON["jogos"][jogoAtual]["urlscheme"];
+			nomejogoAtual = jogosJSON["jogos"][jogoAtual]["urlscheme"];
 			gControladorCliquesTemp.AbrirRanking();
 
 			instrucaoJSON ["idJogo"].AsInt = 0;
