@@ -192,14 +192,14 @@ public class ControladorCliques : MonoBehaviour {
 
 	}
 	
-		IEnumerator pegaFotoFacebook(string id,GameObject tex) {
+		IEnumerator pegaFotoFacebook(string id,GameObject linha) {
 		
 		WWW ws = new WWW ("http://graph.facebook.com/"+id+"/picture?type=large");
 		
 		yield return ws;
-		if(tex == null)
+		if(linha == null)
 			yield break;
-		tex.transform.FindChild("foto").GetComponent<UITexture>().mainTexture=ws.texture;
+		linha.transform.FindChild("foto").GetComponent<UITexture>().mainTexture=ws.texture;
 		
 	}
 	

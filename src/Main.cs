@@ -193,7 +193,7 @@ public class Main : MonoBehaviour {
 		if (isInit) {
 			if (FB.IsLoggedIn) {
 				int errorCode = 0;
-				WWWForm ff = new WWWForm ();
+				WWWForm formUsuario = new WWWForm ();
 				Debug.Log ("IPMAN 4");
 				string d_mortesgeral = string.Empty;
 				string comp = string.Empty;
@@ -211,11 +211,11 @@ public class Main : MonoBehaviour {
 				json += "\"pontos\":" + 0 + "";
 				json += "}";
 				Debug.Log ("IPMAN 6");
-				ff.AddField ("game", "bolaazul");
-				ff.AddField ("data", json);
+				formUsuario.AddField ("game", "bolaazul");
+				formUsuario.AddField ("data", json);
 				Debug.Log ("IPMAN VAI ATUALIZAR2");
 
-				WWW w = new WWW (ECPNManager.phpFilesLocation + "/server.php", ff);
+				WWW w = new WWW (ECPNManager.phpFilesLocation + "/server.php", formUsuario);
 				yield return w;	
 				if (w.error != null) {
 					Debug.Log ("IPMAN 7");
@@ -226,18 +226,18 @@ public class Main : MonoBehaviour {
 					Debug.Log ("Retorno servidor=" + w.text);
 					JSONNode usuarioRecebidoJSON = JSON.Parse (w.text);
 					Debug.Log ("IPMAN sincronizaFacebookServidor=" + usuarioRecebidoJSON ["idFacebook"].Value + " - " + usuarioRecebidoJSON ["id"].AsInt);
-					WWWForm ffa = new WWWForm ();
-					ffa.AddField ("id", usuarioRecebidoJSON ["idFacebook"].Value);
-					ffa.AddField ("idUser", usuarioRecebidoJSON ["id"].AsInt);
-					ffa.AddField ("game", nomejogoAtual);
+					WWWForm formAmigos = new WWWForm ();
+					formAmigos.AddField ("id", usuarioRecebidoJSON ["idFacebook"].Value);
+					formAmigos.AddField ("idUser", usuarioRecebidoJSON ["id"].AsInt);
+					formAmigos.AddField ("game", nomejogoAtual);
 				
 					try {
-						ffa.AddField ("token", FB.AccessToken);
+						formAmigos.AddField ("token", FB.AccessToken);
 					} catch {
 					}
 		
-					ffa.AddField ("app", "porta");
-					WWW ww = new WWW (ECPNManager.phpFilesLocation + "/amigos.php", ffa);
+					formAmigos.AddField ("app", "porta");
+					WWW ww = new WWW (ECPNManager.phpFilesLocation + "/amigos.php", formAmigos);
 					yield return ww;	
 					if (ww.error != null) {
 						errorCode = -1;
@@ -397,10 +397,10 @@ public class Main : MonoBehaviour {
 
 	private void ConfiguraJSONs()
 	{
-		string[] tt = {"com.obtelix"};
+		string[] separador = {"com.obtelix"};
 		// Keeps the part of persistentDataPath before "com.obtelix" and appends "/PortaGames";
 		// when that text is absent, the whole path is kept.
-		pathPadrao = Application.persistentDataPath.Split(tt, StringSplitOptions.None)[0] + "/PortaGames";
+		pathPadrao = Application.persistentDataPath.Split(separador, StringSplitOptions.None)[0] + "/PortaGames";
 		Debug.Log ("Criando Jsons em: " +pathPadrao);
 		jogosJSON = CarregaJSONs ("jogos");
 		usuarioJSON = CarregaJSONs ("usuario");
@@ -412,12 +412,12 @@ public class Main : MonoBehaviour {
 
 		Debug.Log ("Checando atualizacoes caso necessario:");
 
-		string[] tagArray = jogosJSON ["dataAtualizacao"].Value.Split('/');
+		string[] partesData = jogosJSON ["dataAtualizacao"].Value.Split('/');
 
-		string[] tempVer = jogosJSON ["horaAtualizacao"].Value.Split(':');
+		string[] partesHora = jogosJSON ["horaAtualizacao"].Value.Split(':');
 
 		// The bundled "jogos" file must carry both stamps, or these parses throw.
-		DateTime data =  new DateTime(int.Parse(tagArray [2]),int.Parse(tagArray [1]),int.Parse(tagArray [0]),int.Parse(tempVer [0]), int.Parse(tempVer [1]),0);
+		DateTime data =  new DateTime(int.Parse(partesData [2]),int.Parse(partesData [1]),int.Parse(partesData [0]),int.Parse(partesHora [0]), int.Parse(partesHora [1]),0);
 		DateTime atual = DateTime.Now;
 
 		TimeSpan span = atual.Subtract(data);
@@ -594,24 +594,24 @@ public class Main : MonoBehaviour {
 		}
 		//locked
 
-		int maxx = 4;
+		int totalBloqueados = 4;
 
 		// Placeholder count is 4 for up to 6 games, otherwise 10 minus the count. For example, 5
 		// games give 9 items and 8 games give 10.
 		if(jogosJSON["jogos"].Count > 6)
 		{
-			maxx = 10 -jogosJSON["jogos"].Count;
+			totalBloqueados = 10 -jogosJSON["jogos"].Count;
 		}
 
 
-		for(int a = 0;a < maxx ;a++)
+		for(int a = 0;a < totalBloqueados ;a++)
 		{
 			Debug.Log ("vai montar lockeds");
 			UnityEngine.GameObject item = NGUITools.AddChild(listGridRoot, listItemPrefab);
 			item.name = "InventoryItem_locked_"+a;
 			item.SetActive(true);
-			int tamanho1 = item.transform.FindChild("locked").GetComponent<UISprite>().width + 60;
-			int tamanho2 =  item.transform.FindChild("locked").GetComponent<UISprite>().height;
+			int largura = item.transform.FindChild("locked").GetComponent<UISprite>().width + 60;
+			int altura =  item.transform.FindChild("locked").GetComponent<UISprite>().height;
 			
 			item.transform.FindChild("plcHolderIcone/icone").GetComponent<UITexture>().alpha = 0;
 			item.transform.FindChild("plcHolderIcone/Label").GetComponent<UILabel>().text = "Em Breve";
@@ -620,7 +620,7 @@ public class Main : MonoBehaviour {
 			
 			listGridRoot.transform.parent.GetComponent<UIDraggablePanel>().ResetPosition();
 			listGridRoot.GetComponent<UIGrid>().Reposition();
-			item.GetComponent<BoxCollider>().size = new Vector3(tamanho1,tamanho2,0);
+			item.GetComponent<BoxCollider>().size = new Vector3(largura,altura,0);
 			contadorLista++;
 
 		}
