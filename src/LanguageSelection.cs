@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// This script should be placed right next to the UIPopupList component.
-/// It will example the list of languages, setting their display names as the list entries.
+/// It will fill in the list of languages, setting their display names as the list entries.
 /// </summary>
 
 [AddComponentMenu("NGUI/Interaction/Language Selection")]
